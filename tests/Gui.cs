@@ -38,6 +38,25 @@ namespace cubeget.Tests
 			return true;
 		}
 
+		/// <summary>A widget's private field, such as a button its Build() made.</summary>
+		public static T Field<T> (object o, string name)
+		{
+			for (System.Type t = o.GetType (); t != null; t = t.BaseType) {
+				System.Reflection.FieldInfo f = t.GetField (name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				if (f != null)
+					return (T)f.GetValue (o);
+			}
+			throw new System.MissingFieldException (name);
+		}
+
+		/// <summary>The values of one column of a tree's rows.</summary>
+		public static string[] Column (Gtk.TreeModel model, int column)
+		{
+			System.Collections.Generic.List<string> values = new System.Collections.Generic.List<string> ();
+			model.Foreach ((m, path, iter) => { values.Add ((string)m.GetValue (iter, column)); return false; });
+			return values.ToArray ();
+		}
+
 		static string ConfigFile { get { return new CubeConfiguration ().ConfigurationDirectory + "config"; } }
 
 		/// <summary>Sets settings in the program's "config"; Dispose puts the file back.</summary>

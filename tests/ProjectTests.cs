@@ -68,11 +68,9 @@ namespace cubeget.Tests
 			Gui.Init ();
 			using (Gui.Settings ()) {
 				PreferencesDialog dialog = new PreferencesDialog ();
-				Gtk.RadioButton axel = (Gtk.RadioButton)typeof (PreferencesDialog).GetField ("radAxel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue (dialog);
-				Gtk.CheckButton reverse = (Gtk.CheckButton)typeof (PreferencesDialog).GetField ("chkReverseDep", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue (dialog);
-				axel.Active = true;
-				reverse.Active = true;
-				((Gtk.Button)typeof (PreferencesDialog).GetField ("buttonOk", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue (dialog)).Click ();
+				Gui.Field<Gtk.RadioButton> (dialog, "radAxel").Active = true;
+				Gui.Field<Gtk.CheckButton> (dialog, "chkReverseDep").Active = true;
+				Gui.Field<Gtk.Button> (dialog, "buttonOk").Click ();
 				dialog.Destroy ();
 
 				Assert.Equal ("axel", CubeSConfigurationManager.GetValue ("config", "default-downloader"));

@@ -279,7 +279,7 @@ namespace cubeget
 			// files, sources start at 2, and intCount 3 maps to s[1].
 			intSourceStart = lstData.Count;
 			
-			for(int i=0; i<s.Length-1; i++){
+			for(int i=0; i<s.Length; i++){
 				AriaData d = new AriaData();
 				d.File_Path = strDownloadDir;
 				d.File_Name = s[i].Filename;

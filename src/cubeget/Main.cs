@@ -18,6 +18,8 @@ namespace cubeget
 			CubeProjectSelect select = new CubeProjectSelect (process);
 			select.OpenedProject += delegate(object sender, EventArgs e) {
 				process.Project = (CubeProject)sender;
+				process.LoadPackages ();
+				new MainWindow (process).Show ();
 			};
 			Gtk.Application.Run ();
 		}

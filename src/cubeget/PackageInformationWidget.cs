@@ -622,6 +622,7 @@ namespace cubeget
 		private string ConvertSize (string size)
 		{
 			/* ---- Convert Byte / Kilobytes / Megabytes / Gigabytes ---- */
+			if (size == null) return "undefined";
 			if (size.Length <=  3) { size = size + " bytes"; }
 			else if(size.Length <= 6) { size = string.Format("{0:00} KB", Convert.ToDouble(size) / 1000); }
 			else if(size.Length <= 9) { size = string.Format("{0:00} MB", Convert.ToDouble(size) / 1000000); }
