@@ -11,6 +11,10 @@ namespace Cube {
 	/// </summary>
 	public partial class CubeProcess {
 		private SortedList<string, CubePackage> dicPackages = new SortedList<string, CubePackage> (StringComparer.Ordinal);
+		/// <summary>
+		/// The project's installed packages as its dpkg status has them, by name.
+		/// </summary>
+		private Dictionary<string, CubePackage> dicInstalled = new Dictionary<string, CubePackage> ();
 
 		/// <summary>
 		/// One package a name, by name, in the form CubePackageFinder searches.
@@ -93,6 +97,7 @@ namespace Cube {
 					p.AddToPackageInfo ("Host Version", hostPackage.GetValue ("Version"));
 			}
 			dicPackages = packages;
+			dicInstalled = installed;
 		}
 
 		private void SetStatus (CubePackage p, CubePackage inst)
