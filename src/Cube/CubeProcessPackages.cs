@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Security.Cryptography;
 
 namespace Cube {
@@ -82,6 +83,8 @@ namespace Cube {
 			}
 			Dictionary<string, CubePackage> host = HostAndProjectCompatible ? Installed (UbuntuEssentials.StatusFilePath) : new Dictionary<string, CubePackage> ();
 
+			string[] debs = Directory.Exists (project.PackagesDirectory) ? Directory.GetFiles (project.PackagesDirectory, "*.deb") : new string[0];
+			string[] shared = Directory.Exists (project.SharedPackagesDirectory) ? Directory.GetFiles (project.SharedPackagesDirectory, "*.deb") : new string[0];
 			SortedList<string, CubePackage> packages = new SortedList<string, CubePackage> (StringComparer.Ordinal);
 			foreach (string name in installed.Keys)
 				packages [name] = installed [name];
@@ -91,7 +94,7 @@ namespace Cube {
 				string name = p.GetValue ("Package");
 				CubePackage inst;
 				installed.TryGetValue (name, out inst);
-				SetStatus (p, inst);
+				SetStatus (p, inst, debs, shared);
 				CubePackage hostPackage;
 				if (host.TryGetValue (name, out hostPackage))
 					p.AddToPackageInfo ("Host Version", hostPackage.GetValue ("Version"));
@@ -100,7 +103,9 @@ namespace Cube {
 			dicInstalled = installed;
 		}
 
-		private void SetStatus (CubePackage p, CubePackage inst)
+		/// <param name="debs">The .deb files of the project's packages folder</param>
+		/// <param name="shared">The .deb files of its app-share folder</param>
+		private void SetStatus (CubePackage p, CubePackage inst, string[] debs, string[] shared)
 		{
 			if (inst != null && CompareVersions (p.GetValue ("Version"), inst.GetValue ("Version")) <= 0) {
 				p.AddToPackageInfo ("Status", "0");
@@ -108,8 +113,8 @@ namespace Cube {
 			}
 			string name = p.GetValue ("Package");
 			string deb = DebFileOf (p);
-			string[] others = Directory.Exists (project.PackagesDirectory) ? Directory.GetFiles (project.PackagesDirectory, name + "_*.deb") : new string[0];
-			string[] shared = Directory.Exists (project.SharedPackagesDirectory) ? Directory.GetFiles (project.SharedPackagesDirectory, name + "_*.deb") : new string[0];
+			string[] others = debs.Where (f => Path.GetFileName (f).StartsWith (name + "_")).ToArray ();
+			string[] repacked = shared.Where (f => Path.GetFileName (f).StartsWith (name + "_")).ToArray ();
 			if (deb != null && File.Exists (deb)) {
 				string broken = Check (deb, p);
 				p.AddToPackageInfo ("Status", broken == null ? "-2" : "-3");
@@ -118,9 +123,9 @@ namespace Cube {
 			} else if (others.Length > 0) {
 				p.AddToPackageInfo ("Status", "-3");
 				p.AddToPackageInfo ("Broken", String.Format ("Outdated: {0} is not version {1}", Path.GetFileName (others [0]), p.GetValue ("Version")));
-			} else if (shared.Length > 0) {
+			} else if (repacked.Length > 0) {
 				p.AddToPackageInfo ("Status", "-2");
-				p.AddToPackageInfo ("Repacked", shared [0]);
+				p.AddToPackageInfo ("Repacked", repacked [0]);
 			} else
 				p.AddToPackageInfo ("Status", inst != null ? "-1" : "1");
 		}
