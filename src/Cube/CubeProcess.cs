@@ -129,11 +129,14 @@ namespace Cube {
 				ProgressChanged (fraction, EventArgs.Empty);
 		}
 
+		private static Lazy<string> hostArchitecture = new Lazy<string> (() => ProcessOutput.Read ("dpkg", "--print-architecture"));
+
 		/// <summary>
 		/// This computer's architecture as dpkg names it (e.g. amd64); null where there is no dpkg.
+		/// dpkg is asked once: every package shown asks HostAndProjectCompatible.
 		/// </summary>
 		public static string HostArchitecture {
-			get { return ProcessOutput.Read ("dpkg", "--print-architecture"); }
+			get { return hostArchitecture.Value; }
 		}
 
 		/// <summary>
