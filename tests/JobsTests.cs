@@ -73,6 +73,12 @@ namespace cubeget.Tests
 			using (Gui.Settings ("aria-http", archive.Url, "default-installer", "dpkg", "enable-reverse-dependency-check", "false")) {
 				MainWindow window = new MainWindow (s.Process);
 				window.Update ();
+				System.Reflection.MethodInfo reload = typeof (MainWindow).GetMethod ("Reload", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+				// A .deb cut short lists as broken, and downloading it again replaces it.
+				File.WriteAllBytes (s.Process.DebFileOf (s.Process.Packages ["libhello1"]), new byte[300]);
+				reload.Invoke (window, null);
+				Assert.Equal ("-3", Status (s.Process, "libhello1"));
 
 				// Mark, unmark and mark again; Download marked fetches it with what it needs.
 				Click (Select (window, s.Process, "hello-extra"), "btnMarkThis");
@@ -84,6 +90,7 @@ namespace cubeget.Tests
 				Click (window, "btnDownloadMarked");
 				foreach (string name in new[] { "hello-extra", "hello-tools", "libhello1", "hello-greeter" })
 					Assert.Equal ("-2", Status (s.Process, name));
+				Assert.Single (Directory.GetFiles (s.Project.PackagesDirectory, "libhello1_*"));
 				Assert.Equal ("1", Status (s.Process, "hello-doc"));
 
 				// Verify tells a complete package from one that lacks a dependency.
@@ -92,7 +99,7 @@ namespace cubeget.Tests
 				Assert.Equal (new[] { "hello-extra", "hello-greeter", "hello-tools", "libhello1" }, Shown (out message));
 				Assert.Contains ("downloaded or installed", message);
 				File.Delete (s.Process.DebFileOf (s.Process.Packages ["hello-greeter"]));
-				typeof (MainWindow).GetMethod ("Reload", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke (window, null);
+				reload.Invoke (window, null);
 				Click (Select (window, s.Process, "hello-extra"), "btnVerify");
 				Assert.Equal (new[] { "hello-greeter" }, Shown (out message));
 

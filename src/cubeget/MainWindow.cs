@@ -203,6 +203,9 @@ namespace cubeget
 				message += "\n" + Catalog.GetString ("No repository has:") + " " + GLib.Markup.EscapeText (String.Join (", ", missing.ToArray ()));
 			if (!Ask (download, true, Catalog.GetString ("Download"), message))
 				return;
+			// A broken .deb is replaced by the new download, not kept beside a numbered copy.
+			foreach (CubePackage p in download.Where (x => x.GetValue ("Status") == "-3"))
+				File.Delete (process.DebFileOf (p));
 			DownloaderDialog downloader = new DownloaderDialog (Catalog.GetString ("Download"), Catalog.GetString ("Downloading packages"));
 			downloader.TransientFor = this;
 			downloader.SetPackagesToDownload (download, process.Project.PackagesDirectory);
