@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -25,13 +26,14 @@ namespace cubeget.Tests
 		}
 
 		/// <summary>Runs aria2c on the URL; true when it finished, false when it failed.</summary>
-		bool Aria (string name)
+		bool Aria (string name, bool inWorkingDirectory = false)
 		{
 			Aria.AriaData data = new Aria.AriaData ();
-			data.File_Path = target;
+			if (!inWorkingDirectory)
+				data.File_Path = target;
 			data.File_Name = "out.bin";
 			data.URL = server.Url + name;
-			File.WriteAllText (data.Full_File_Path, "old");
+			File.WriteAllText (Path.Combine (target, "out.bin"), "old");
 			data.Delete_Existing = true;
 			Aria.AriaDownloader aria = new Aria.AriaDownloader (data);
 			bool? finished = null;
@@ -45,6 +47,17 @@ namespace cubeget.Tests
 		public void AriaFetchesAFile ()
 		{
 			Assert.True (Aria ("file.bin"));
+			Assert.Equal (content, File.ReadAllBytes (Path.Combine (target, "out.bin")));
+
+			// With no folder given, the file in the working folder is the one replaced.
+			string previous = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = target;
+			try {
+				Assert.True (Aria ("file.bin", true));
+			} finally {
+				Environment.CurrentDirectory = previous;
+			}
+			Assert.Equal (new[] { "out.bin" }, Directory.GetFiles (target).Select (Path.GetFileName));
 			Assert.Equal (content, File.ReadAllBytes (Path.Combine (target, "out.bin")));
 		}
 

@@ -81,7 +81,7 @@ namespace Aria
 
         public string Full_File_Path
         {
-            get { return (strFilepath + System.IO.Path.DirectorySeparatorChar + strFilename).Trim(); }
+            get { return System.IO.Path.Combine(strFilepath, strFilename).Trim(); }
         }
         
         public string URL

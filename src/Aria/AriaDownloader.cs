@@ -126,8 +126,8 @@ namespace Aria
 			// A failed delete is ignored, and the download still starts.
 			try {
                 if (debug) Console.WriteLine("[Aria2] File already exist.");
-                // Uses '/' where Full_File_Path uses the platform separator.
-                string completeFile = data.File_Path + '/' + data.File_Name;
+                // With no File_Path this is the name alone, in the current directory.
+                string completeFile = data.Full_File_Path;
                 if (File.Exists(completeFile))
                     File.Delete(completeFile);
                 if (debug)Console.WriteLine("[Aria2] Deleted");
@@ -252,9 +252,14 @@ namespace Aria
             }
             catch { 
                 if (debug) Console.WriteLine("[Aria2] CATCH : Download Aborted! Failed to get the exit code");
+                // aria2c is stopped, as nothing reads its output any more.
+                Kill();
                 ErrorMessage = "Download Aborted. Failed to get the exit code";
                 blnError = true;
                 OnErrorOccured();
+            }
+            finally {
+                aria.Close();
             }
         }
 
@@ -280,7 +285,7 @@ namespace Aria
                         String[] strSize = strTemp.Split('/');
                         // A SIZE token without '/' throws when strSize[1] is read, and a
                         // non-numeric percent throws from Convert. Either one ends Download
-                        // through its catch.
+                        // through its catch, which kills aria2c.
                         strSizeDownloaded = strSize[0];
 
                         if (!strSize[1].Contains("("))
@@ -328,6 +333,7 @@ namespace Aria
                 if (debug) Console.WriteLine("[Aria2] An error Occured");
                 // error occurred
                 blnError = true;
+                ErrorMessage = strLine.Trim();
                 // raise error occured
                 OnErrorOccured();
 
@@ -444,7 +450,7 @@ namespace Aria
         {
             get
             {
-                return data.File_Path + '/' + data.File_Name;
+                return data.Full_File_Path;
             }
         }
 
