@@ -44,11 +44,8 @@ namespace Axel
 		{
 			get 
 			{ 
-				// The separator is always inserted, so an empty directory yields the name preceded
-				// by a bare separator, e.g. "/axel".
-				return strApplicationDirectory +
-					   System.IO.Path.DirectorySeparatorChar +
-					   strApplicationName; 
+				// With no directory, the name alone is used, for PATH to resolve.
+				return System.IO.Path.Combine (strApplicationDirectory, strApplicationName); 
 			}
 		}
 		
@@ -105,20 +102,21 @@ namespace Axel
 			get { 
 				
 				// Example: directory "/tmp", file "a.iso", 10 connections and URL u add "
-				// --output='/tmp/a.iso' --num-connections=10 u". The single quotes keep spaces in
-				// the path together.
+				// --output='/tmp/a.iso' --num-connections=10 u" to the text held, which stays as
+				// it is. The single quotes keep spaces in the path together.
+				string strResult = strArguments;
 				if (FileName.Length > 0)
-					strArguments = strArguments + " --output='" + FullFilePath + "'";
+					strResult = strResult + " --output='" + FullFilePath + "'";
 				
 				if (Connections != 0)
-					strArguments = strArguments + " --num-connections=" + intConnections;
+					strResult = strResult + " --num-connections=" + intConnections;
 				
 				if (AdditionalArguments.Length > 0)
-					strArguments = strArguments + " " + AdditionalArguments;
+					strResult = strResult + " " + AdditionalArguments;
 				
-				strArguments = strArguments + " " + URL;
+				strResult = strResult + " " + URL;
 				
-				return strArguments; }
+				return strResult; }
 		}
 		
 		public bool DeleteExisting

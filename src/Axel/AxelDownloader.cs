@@ -56,7 +56,6 @@ namespace Axel
 			ProcessStartInfo start = new ProcessStartInfo ();
 			// A bundled axel is used when it is there, else axel is looked up in PATH.
 			start.FileName = File.Exists (data.FullApplicationPath) ? data.FullApplicationPath : "axel";
-			// Arguments is read once: each read appends the output, connections and URL again.
 			start.Arguments = data.Arguments.Trim ();
 			start.UseShellExecute = false;
 			start.RedirectStandardOutput = true;
