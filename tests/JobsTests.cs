@@ -65,6 +65,14 @@ namespace cubeget.Tests
 		}
 
 		[Fact]
+		public void ACommandPrintingMoreThanAPipeHoldsIsWaitedFor ()
+		{
+			System.Threading.Tasks.Task<int> run = System.Threading.Tasks.Task.Run (() => ProcessOutput.Run ("seq", "1 100000"));
+			Assert.True (run.Wait (10000));
+			Assert.Equal (0, run.Result);
+		}
+
+		[Fact]
 		public void MarkDownloadVerifyInstallAndAppShare ()
 		{
 			Gui.Init ();

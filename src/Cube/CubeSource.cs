@@ -26,7 +26,7 @@ namespace Cube {
 		/// </summary>
 		public static string ToFilename (string url)
 		{
-			return url.Replace ("http://", "").Trim ('/').Replace ('/', '_');
+			return url.Replace ("http://", "").Replace ("https://", "").Trim ('/').Replace ('/', '_');
 		}
 
 		public string Link {
@@ -54,7 +54,7 @@ namespace Cube {
 	}
 
 	/// <summary>
-	/// One release of a repository, known by its path such as archive.ubuntu.com/ubuntu/dists/jammy.
+	/// One release of a repository, known by its address such as http://archive.ubuntu.com/ubuntu/dists/jammy.
 	/// </summary>
 	public class CubeReleaseGPG {
 		private string strReleasePath;
@@ -67,10 +67,10 @@ namespace Cube {
 		}
 
 		/// <summary>
-		/// URL of the release's Release file; null for a release made without a path.
+		/// URL of the release's Release file; null for a release made without an address.
 		/// </summary>
 		public string ReleaseLink {
-			get { return strReleasePath == null ? null : "http://" + strReleasePath + "/Release"; }
+			get { return strReleasePath == null ? null : strReleasePath + "/Release"; }
 		}
 		public string ReleaseFilename {
 			get { return strReleasePath == null ? null : CubeSource.ToFilename (ReleaseLink); }

@@ -57,7 +57,7 @@ namespace Cube
 				string linha = sr.ReadLine ();
 				
 				// Stanzas are separated by blank lines, and a stanza is kept only if it has all
-				// three fields. A last stanza with no blank line after it is dropped.
+				// three fields. The end of the file closes the last stanza too.
 				if (linha.Contains ("Package: "))
 					name = linha.Replace ("Package: ", "").Trim ();
 				else if (linha.StartsWith ("Pin: "))
@@ -74,6 +74,11 @@ namespace Cube
                                 // Runs after every line read, so the list stays sorted by
                                 // ComparerConstraints at all times.
                                 constraints.Sort((IComparer <CubeAptPreferencesConstraints>) new ComparerConstraints());
+			}
+			sr.Close ();
+			if (pin != null  && name != null && priority != null) {
+				constraints.Add (new CubeAptPreferencesConstraints(name, pin, priority));
+				constraints.Sort((IComparer <CubeAptPreferencesConstraints>) new ComparerConstraints());
 			}
 			return true;
 		}
@@ -121,7 +126,8 @@ namespace Cube
 					
 				line = line.Replace ("deb ", "").Replace ("\"", "").Trim ();
 				
-				line = line.Replace ("http://", "").Trim ();
+				string scheme = line.Contains ("https://") ? "https://" : "http://";
+				line = line.Replace (scheme, "").Trim ();
 
 				
 				string strURL = line.Split (' ')[0];
@@ -140,21 +146,20 @@ namespace Cube
 				string release_name = o [0];
 
 				
-				// When the release was already seen, release still holds the object from the
-				// previous new release. On a fresh call it holds the default constructed object.
+				// A release already seen is not added again, and its sources still get its file.
+				release = new CubeReleaseGPG (scheme + release_path);
 				if (dicR.ContainsKey (release_path) == false) {
 					dicR.Add(release_path, "");
-					release = new CubeReleaseGPG (release_path);
 					lstReleases.Add (release);
 				}
 				
 				
 				
 				for (int i =1; i < o.Length; i++) {
-					String url = "http://" + release_path + "/" + o [i] + "/" + strArchitecture + "/Packages.gz";
+					String url = scheme + release_path + "/" + o [i] + "/" + strArchitecture + "/Packages.gz";
 					if (dic.ContainsKey(url) == false){
 						dic.Add (url, "");
-						lstSources.Add (new CubeSource (url, "http://" + strURL, release_name, release.ReleaseFilename));
+						lstSources.Add (new CubeSource (url, scheme + strURL, release_name, release.ReleaseFilename));
 					}
 				}
 			}
@@ -187,7 +192,7 @@ namespace Cube
 							// still checked.
 							--i;
 						}
-					} else if (cons.Pin.Contains ("Origin")) {
+					} else if (cons.Pin.Contains ("Origin ")) {
 						if (source.Origin.ToLower ().Contains (cons.Pin.Split (' ')[1]) == true) {
 							source.Constraint = cons;
 							if (newList.Contains(source) == false)

@@ -45,7 +45,7 @@ namespace Cube {
         }
         /// <summary>
         /// Returns the exit code, or -1 when the process cannot be started; standard output is
-        /// redirected but never read.
+        /// redirected, read and dropped.
         /// </summary>
         public static int Run(string strFileName, string strArgs) {
             proc = new Process();
@@ -62,8 +62,11 @@ namespace Cube {
             catch {
                 return -1;
             }
+            proc.StandardOutput.ReadToEnd();
             proc.WaitForExit();
-            return proc.ExitCode;
+            int exitCode = proc.ExitCode;
+            proc.Close();
+            return exitCode;
         }
         /// <summary>
         /// Same as Run(string, string) but starts the process in the given working directory.
@@ -84,8 +87,11 @@ namespace Cube {
             catch {
                 return -1;
             }
+            proc.StandardOutput.ReadToEnd();
             proc.WaitForExit();
-            return proc.ExitCode;
+            int exitCode = proc.ExitCode;
+            proc.Close();
+            return exitCode;
         }
 
         /// <summary>
@@ -102,6 +108,7 @@ namespace Cube {
                     strResult += proc.StandardOutput.ReadLine() + "\r\n";
                 }
                 proc.StandardOutput.Close();
+                proc.Close();
             }
             catch {
                 if (attemptAgainOnce) {
