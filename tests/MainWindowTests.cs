@@ -39,7 +39,11 @@ namespace cubeget.Tests
 			MainWindow window = new MainWindow (s.Process);
 
 			Assert.Equal (new[] { "broken", "current", "downloaded", "new", "older" }, Listed (window, 5));
+			PackageListerWidget lister = Gui.Field<PackageListerWidget> (window, "lister");
+			int finishedWith = -1;
+			lister.PackageLoadingFinished += delegate { finishedWith = Gui.Field<Gtk.ListStore> (lister, "lstStore").IterNChildren (); };
 			Assert.Equal (new[] { "current", "older" }, Click (window, "btnInstalled", 2));
+			Assert.Equal (2, finishedWith);
 			Assert.Equal (new[] { "older" }, Click (window, "btnUpgradable", 1));
 			Assert.Equal (new[] { "downloaded" }, Click (window, "btnDownloaded", 1));
 			Assert.Equal (new[] { "broken" }, Click (window, "btnBroken", 1));

@@ -40,7 +40,7 @@ namespace cubeget
 			// The error dialog is built through Application.Invoke because GTK widgets must be
 			// touched on the main loop thread.
 			Gtk.Application.Invoke (delegate {
-				Gtk.MessageDialog dialog = new Gtk.MessageDialog (this, Gtk.DialogFlags.Modal, Gtk.MessageType.Error, Gtk.ButtonsType.Ok, strError);
+				Gtk.MessageDialog dialog = new Gtk.MessageDialog (this, Gtk.DialogFlags.Modal, Gtk.MessageType.Error, Gtk.ButtonsType.Ok, GLib.Markup.EscapeText (strError));
 				dialog.Title = Mono.Unix.Catalog.GetString ("Error");
 				dialog.Run ();
 				dialog.Destroy ();

@@ -52,9 +52,9 @@ namespace cubeget {
 			// All three fetched values must be present; an empty Series array also counts as
 			// incomplete and takes the error path.
 			if(addApt.Series.Length > 0 && addApt.DebAddressFormat != null && addApt.Title!= null ){
-				// The fetched PPA and title are placed into Pango markup without escaping, so
-				// characters such as '<' or '&' in them affect how the label renders.
-				tmp = String.Format(Catalog.GetString("The PPA <b>{0}</b> is from the <b>{1}</b> "),addApt.PPA,addApt.Title);
+				// The fetched PPA and title are escaped for Pango markup, so characters such as '<'
+				// or '&' in them show as they are.
+				tmp = String.Format(Catalog.GetString("The PPA <b>{0}</b> is from the <b>{1}</b> "),GLib.Markup.EscapeText(addApt.PPA),GLib.Markup.EscapeText(addApt.Title));
 				tmp = tmp + Catalog.GetString("with repository address of <b>")+addApt.DebAddressFormat + "</b>\n\n";
 				foreach(string strSeries in addApt.Series){
 					cboSeries.AppendText(strSeries);
@@ -92,14 +92,16 @@ namespace cubeget {
 				// them.
 				strError = addApt.ErrorMessage;
 
-			    // The message dialog is created and titled but never run or shown here, and the
-			    // dialog destroys itself right after.
+			    // The message dialog is run until the user closes it, and the dialog destroys
+			    // itself right after.
 			    Gtk.MessageDialog warning = new Gtk.MessageDialog (this,
 			                                                     Gtk.DialogFlags.Modal,
 			                                                     Gtk.MessageType.Error,
 			                                                     Gtk.ButtonsType.Ok,
 			                                                     "Not all vital information from ppa were fetched.");
 				warning.Title = Catalog.GetString ("Insufficient details fetched");
+				warning.Run ();
+				warning.Destroy ();
 				this.Destroy();
 
 			}

@@ -63,7 +63,7 @@ namespace cubeget
 			
 			// Lines starting with '#' or without a comma are skipped. Only the first two comma
 			// fields are kept, so "Games, games, x" maps "Games" to "games". A repeated name
-			// throws from Add.
+			// takes the later line's section.
 			dicSections = new SortedList<string, string> ();
 			string strFile = config.CategoriesConfigurationFile;	
 			
@@ -73,7 +73,7 @@ namespace cubeget
 					string line = sr.ReadLine ();
 					if (!line.StartsWith("#"))
 						if (line.Contains(",")){
-							dicSections.Add (line.Split(',')[0].Trim(), line.Split(',')[1].Trim());
+							dicSections [line.Split(',')[0].Trim()] = line.Split(',')[1].Trim();
 						}
 				}
 				sr.Close();

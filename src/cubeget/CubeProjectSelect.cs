@@ -9,6 +9,7 @@ namespace cubeget {
 		public event EventHandler OpenedProject;
 		
 		Cube.CubeProcess cube;
+		string strProjName;
 		
 		public CubeProjectSelect(Cube.CubeProcess cube) : base(Gtk.WindowType.Toplevel) {
 			this.Build();
@@ -82,6 +83,8 @@ namespace cubeget {
 			// The button is disabled so a second creation cannot start while one is running. Both
 			// completion paths re-enable it.
 			this.btnCreateProj.Sensitive = false;
+			// The name is read here, on the GTK thread.
+			strProjName = entProjName.Text;
 			// Creation runs off the GTK thread so the window can keep redrawing the progress bar.
 			Thread thr = new Thread (new ThreadStart (this.CreateProject));
 			thr.Start();
@@ -89,7 +92,7 @@ namespace cubeget {
 		
 		private void CreateProject() {
 			// Spaces become hyphens before trimming, so "my pc" is created as "my-pc".
-			int stat = cube.CreateProject(entProjName.Text.Replace (" ", "-").Trim());
+			int stat = cube.CreateProject(strProjName.Replace (" ", "-").Trim());
 			// Any nonzero status is reported as an existing project name.
 			if (stat == 0) {
 				Gtk.Application.Invoke (delegate {

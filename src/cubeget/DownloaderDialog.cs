@@ -374,15 +374,15 @@ namespace cubeget
 					lstFailedToDownloadPackages.Add (p [intCount]);
 				}
 				else if (intMode == 2) {
-					if (ErrorOccured != null) {
-						// In source mode, release files are told apart from index files only by
-						// the Release or .gpg suffix of the file name.
-						if (lstData[intCount].File_Name.EndsWith("Release") || lstData[intCount].File_Name.EndsWith(".gpg"))
+					// In source mode, release files are told apart from index files only by
+					// the Release or .gpg suffix of the file name.
+					if (lstData[intCount].File_Name.EndsWith("Release") || lstData[intCount].File_Name.EndsWith(".gpg")) {
+						if (ErrorOccured != null)
 							ErrorOccured(lstReleases[intCount],EventArgs.Empty);
-						else{
+					} else{
+						if (ErrorOccured != null)
 							ErrorOccured (s [intCount-intSourceStart], EventArgs.Empty);
-							lstFailedToDownloadSources.Add(s [intCount-intSourceStart]);
-						}
+						lstFailedToDownloadSources.Add(s [intCount-intSourceStart]);
 					}
 				}
 				
@@ -478,6 +478,7 @@ namespace cubeget
 			
 			// already added more characters than needed, trim that pesky 0
 			size = size.TrimStart (new char[] { '0' });
+			if (size.StartsWith (" ")) size = "0" + size;
 			return size;
 		}
 		

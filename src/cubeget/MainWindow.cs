@@ -139,8 +139,6 @@ namespace cubeget
 			}
 			DownloaderDialog downloader = new DownloaderDialog (Catalog.GetString ("Update"), Catalog.GetString ("Downloading the repository indexes"));
 			downloader.TransientFor = this;
-			// Failed sources are collected only while someone listens.
-			downloader.ErrorOccured += delegate { };
 			downloader.SetSourcesToDownload (sources.Sources, sources.Releases, process.Project.ListDirectory);
 			downloader.Run ();
 			downloader.StopAllDownload ();

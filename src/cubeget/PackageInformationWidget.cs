@@ -23,6 +23,7 @@ namespace cubeget
 		/*---Local Variables --- */
 		Aria.AriaDownloader ariaDownloader;
 		Axel.AxelDownloader axelDownloader;
+		EventHandler imgClicked;
 		Cube.CubePackage p;
 		Cube.CubeProcess proc;
 		
@@ -377,7 +378,7 @@ namespace cubeget
 			// formatted by ConvertSize.
 			lblPackageName.Markup = "<b>" + p.GetValue ("Package").ToUpperInvariant () + "</b> (" + 
 									p.GetValue ("Version") + ") " + ConvertSize (p.GetValue ("Size"));
-			lblPackageDesk.Markup = "<i>" + p.GetValue ("Description") + "</i>";
+			lblPackageDesk.Markup = "<i>" + GLib.Markup.EscapeText (p.GetValue ("Description")) + "</i>";
 			
 			/* ---------------------- Initialize info tree view ---------------- */
 			Gtk.ListStore infoModel = new Gtk.ListStore (typeof (string), typeof (string));
@@ -448,7 +449,6 @@ namespace cubeget
 			btnViewScreenShot.Clicked += new EventHandler(HandleClicked);
             
 			try {
-				EventHandler imgClicked = null;
 				// The path is plain concatenation, so ScreenshotsDirectory must already end with a
 				// directory separator. The file is named after the package, with no extension,
 				// which matches the FileName given to both downloaders.
@@ -520,7 +520,8 @@ namespace cubeget
 					
 					lblScreenShotLabel.Markup = "<b>" + p.GetValue ("Package").ToUpper () + "</b>";
 					
-					btnViewFullImage.Clicked += delegate(object sender3, EventArgs e3) {
+					if (imgClicked != null) btnViewFullImage.Clicked -= imgClicked;
+					btnViewFullImage.Clicked += imgClicked = delegate(object sender3, EventArgs e3) {
 						new ImageViewer() {Label = "<b>" + p.GetValue ("Package").ToUpper () + "</b>", 
 						Image = new Gdk.Pixbuf (data.FullFilePath)}.Show ();
 					};	
@@ -578,7 +579,8 @@ namespace cubeget
 					
 					lblScreenShotLabel.Markup = "<b>" + p.GetValue ("Package").ToUpper () + "</b>";
 					
-					btnViewFullImage.Clicked += delegate(object sender3, EventArgs e3) {
+					if (imgClicked != null) btnViewFullImage.Clicked -= imgClicked;
+					btnViewFullImage.Clicked += imgClicked = delegate(object sender3, EventArgs e3) {
 						new ImageViewer() {Label = "<b>" + p.GetValue("Package").ToUpper () + "</b>", Image = new Gdk.Pixbuf (data.Full_File_Path)}.Show();
 					};	
 				});	
@@ -595,13 +597,12 @@ namespace cubeget
 		}
 		
 		/// <summary>
-		/// At most one downloader is stopped. If both have been created, only the aria2 one is
-		/// killed.
+		/// Stops each downloader that has been created.
 		/// </summary>
 		public void StopAllDownloader ()
 		{
 			if (ariaDownloader != null) ariaDownloader.Kill();
-			else if(axelDownloader != null) axelDownloader.Terminate();
+			if(axelDownloader != null) axelDownloader.Terminate();
 		}
 		
 		
@@ -632,6 +633,7 @@ namespace cubeget
 			// formatted as "02 KB", which becomes "2 KB". "25000000" gives "25 MB", which is
 			// unchanged.
 			size = size.TrimStart (new char[] { '0' });
+			if (size.StartsWith (" ")) size = "0" + size;
 			return size;
 		}
 		

@@ -88,9 +88,9 @@ namespace cubeget
             else if (size.Length <= 6) size = string.Format("{0:00} kb", (Convert.ToDouble(size) / 1000));
             else if (size.Length <= 9) size = string.Format("{0:00} mb", (Convert.ToDouble(size) / 1000000));
             else size = string.Format("{0:00} gb", (Convert.ToDouble(size) / 1000000000));
-            // Removes the leading zero the "00" format adds; a value of "0" becomes " bytes"
-            // because its only digit is stripped.
+            // Removes the leading zero the "00" format adds; a value of "0" keeps its only digit.
             size = size.TrimStart(new char[] { '0' });
+            if (size.StartsWith(" ")) size = "0" + size;
             return size;
         }
 

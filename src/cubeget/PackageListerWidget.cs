@@ -153,11 +153,11 @@ namespace cubeget
 				// list.
 				int i = Convert.ToInt32(args.Path.ToString());
 				// Any exception from the index lookup or from a PackageSelected handler is
-				// discarded here, so a double-click that fails leaves the list as it is.
+				// written to the console, and a double-click that fails leaves the list as it is.
 				try{
 				if(PackageSelected != null)
 					PackageSelected(lstPackages[i],EventArgs.Empty);
-				}catch{}
+				}catch(Exception ex){ Console.WriteLine (ex); }
 			};
 			treePackages.RowActivated += rowActivatedHandler;
 			// The worker thread only hands the row-building work to the GTK main loop through
@@ -208,10 +208,9 @@ namespace cubeget
 					intCount++;
 				}
 				
+				// Raised on the GUI thread once every row is appended.
+				LoadPackages_Finished ();
 			});
-			// This runs on the worker thread, so PackageLoadingFinished handlers are not on the
-			// GUI thread and must marshal their own widget updates.
-			LoadPackages_Finished ();
 		}
 		
 		public void LoadPackages_Finished()
