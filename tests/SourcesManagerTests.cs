@@ -20,7 +20,7 @@ namespace cubeget.Tests
 				"deb http://archive.example.org/ubuntu/ jammy-updates main # updates\n" +
 				"deb https://secure.example.org/debian bookworm main\n" +
 				"deb http://archive.example.org/ubuntu jammy multiverse\n");
-			File.WriteAllText (dir + "sources.list.d/ppa.list", "deb http://ppa.example.org/owner/name/ubuntu jammy main\n");
+			File.WriteAllText (dir + "sources.list.d/ppa.list", "deb [arch=amd64 signed-by=/usr/share/keyrings/ppa.gpg] http://ppa.example.org/owner/name/ubuntu jammy main\n");
 			File.WriteAllText (dir + "sources.list.d/preferences",
 				"Package: *\nPin: Release jammy-updates\nPin-Priority: 500\n\n" +
 				"Package: *\nPin: Origin ppa.example.org\nPin-Priority: 900");

@@ -125,6 +125,9 @@ namespace Cube
 					line = line.Split ('#')[0].Trim ();
 					
 				line = line.Replace ("deb ", "").Replace ("\"", "").Trim ();
+				// Options such as [arch=amd64 signed-by=...] come before the URL and are no part of it.
+				if (line.StartsWith ("["))
+					line = line.Substring (line.IndexOf (']') + 1).Trim ();
 				
 				string scheme = line.Contains ("https://") ? "https://" : "http://";
 				line = line.Replace (scheme, "").Trim ();
