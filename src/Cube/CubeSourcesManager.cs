@@ -73,12 +73,12 @@ namespace Cube
 				}
                                 // Runs after every line read, so the list stays sorted by
                                 // ComparerConstraints at all times.
-                                constraints.Sort((IComparer <CubeAptPreferencesConstraints>) new ComparerConstraints());
+                                constraints.Sort(new ComparerConstraints());
 			}
 			sr.Close ();
 			if (pin != null  && name != null && priority != null) {
 				constraints.Add (new CubeAptPreferencesConstraints(name, pin, priority));
-				constraints.Sort((IComparer <CubeAptPreferencesConstraints>) new ComparerConstraints());
+				constraints.Sort(new ComparerConstraints());
 			}
 			return true;
 		}

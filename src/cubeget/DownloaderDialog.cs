@@ -389,7 +389,7 @@ namespace cubeget
 				// Advanced only after the failed item has been reported, so the handlers above
 				// still refer to the item that failed.
 				intCount++;
-				prgProgress.Fraction = (float)intCount / (float)lstData.Count;
+				prgProgress.Fraction = (float)intCount / lstData.Count;
 
 				if (intCount < lstData.Count) {
 					HandleShown (null, EventArgs.Empty);
@@ -424,7 +424,7 @@ namespace cubeget
 				intCount++;
 				// Markup is parsed as Pango markup, so strMessage is interpreted as markup too.
 				lblMessage.Markup = strMessage + " <i>(" + intCount + " of " + lstData.Count + ")</i>";
-				prgProgress.Fraction = (float)intCount / (float)lstData.Count;
+				prgProgress.Fraction = (float)intCount / lstData.Count;
 				
 				if (intCount < lstData.Count) {
 					HandleShown (null, EventArgs.Empty);
