@@ -235,10 +235,8 @@ namespace Aria
 
                 // wait for the aria to exit
                 aria.WaitForExit();
-                // get the exit code
-                int i = aria.ExitCode;
                 // check the exit code
-                if (i != 0)
+                if (aria.ExitCode != 0)
                 {
                     // we need to let the user know ... the download may have failed
                     if (!blnError)
@@ -281,8 +279,7 @@ namespace Aria
                     {
 
                         // filter and split the size string
-                        string strTemp = strCur.Replace("SIZE:", "");
-                        String[] strSize = strTemp.Split('/');
+                        String[] strSize = strCur.Replace("SIZE:", "").Split('/');
                         // A SIZE token without '/' throws when strSize[1] is read, and a
                         // non-numeric percent throws from Convert. Either one ends Download
                         // through its catch, which kills aria2c.

@@ -554,10 +554,9 @@ namespace cubeget
 		public void DownloadScreenshotAria()
 		{
 			Cube.CubeConfiguration conf = new Cube.CubeConfiguration();
-			Aria.AriaData data = new Aria.AriaData();
 			
 			/* ---- Compose the Screenshot download data  ---- */
-			data = new Aria.AriaData();
+			Aria.AriaData data = new Aria.AriaData();
 			data.File_Path = proc.Project.ScreenshotsDirectory;
 			data.File_Name = p.GetValue ("Package");
 			data.URL = "http://screenshots.ubuntu.com/screenshot/" + p.GetValue("Package");
