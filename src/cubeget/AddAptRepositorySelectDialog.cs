@@ -40,22 +40,21 @@ namespace cubeget {
 		{
 			// The chosen series replaces any code name matched during initialization, so CodeName
 			// reports what the user picked.
-			string tmpCodeName = cboSeries.ActiveText;
-			codename = tmpCodeName;
+			codename = cboSeries.ActiveText;
 			strDebAddress = String.Format(addApt.DebAddressFormat,cboSeries.ActiveText);
 			// Success is set only on this path; closing with Cancel leaves it false.
 			blnSuccess = true;
 			this.Destroy();
 		}
 		public void InitializeFetchedRepository(){
-			string tmp;
+			string strDescription;
 			// All three fetched values must be present; an empty Series array also counts as
 			// incomplete and takes the error path.
 			if(addApt.Series.Length > 0 && addApt.DebAddressFormat != null && addApt.Title!= null ){
 				// The fetched PPA and title are escaped for Pango markup, so characters such as '<'
 				// or '&' in them show as they are.
-				tmp = String.Format(Catalog.GetString("The PPA <b>{0}</b> is from the <b>{1}</b> "),GLib.Markup.EscapeText(addApt.PPA),GLib.Markup.EscapeText(addApt.Title));
-				tmp = tmp + Catalog.GetString("with repository address of <b>")+addApt.DebAddressFormat + "</b>\n\n";
+				strDescription = String.Format(Catalog.GetString("The PPA <b>{0}</b> is from the <b>{1}</b> "),GLib.Markup.EscapeText(addApt.PPA),GLib.Markup.EscapeText(addApt.Title));
+				strDescription = strDescription + Catalog.GetString("with repository address of <b>")+addApt.DebAddressFormat + "</b>\n\n";
 				foreach(string strSeries in addApt.Series){
 					cboSeries.AppendText(strSeries);
 				}
@@ -78,14 +77,14 @@ namespace cubeget {
 				}
 
 				if(codename != null)
-					tmp = tmp + String.Format(Catalog.GetString("Your project series is <b>{0}</b>. You can now add it in your repository list"),codename);
+					strDescription = strDescription + String.Format(Catalog.GetString("Your project series is <b>{0}</b>. You can now add it in your repository list"),codename);
 				else{
 					if(procMgr.Project.CodeName != null)
-						tmp = tmp + String.Format(Catalog.GetString("Your project series is <b>{0}</b>. It is not included in the supported series, please select one or cancel if you are not sure."),procMgr.Project.CodeName);
+						strDescription = strDescription + String.Format(Catalog.GetString("Your project series is <b>{0}</b>. It is not included in the supported series, please select one or cancel if you are not sure."),procMgr.Project.CodeName);
 					else
-						tmp = tmp + Catalog.GetString("Unable to detect project series. Please select one or cancel if you are not sure.");
+						strDescription = strDescription + Catalog.GetString("Unable to detect project series. Please select one or cancel if you are not sure.");
 				}
-				lblAddAptDesc.Markup = tmp;
+				lblAddAptDesc.Markup = strDescription;
 			}else{
 				// Failure path: only ErrorMessage is recorded; Success stays false and CodeName
 				// and AptDebAddress remain null, so callers should check Success before reading
