@@ -501,8 +501,7 @@ namespace cubeget
 			
 			// Only on Linux is the downloader pointed at a named binary in the configured bin
 			// directory. On other systems the data's own defaults are used.
-			if ( !conf.IsAtLinuxSystem ) { }
-			else { data.ApplicationName = "axel"; data.ApplicationDirectory = conf.BinDirectory; }
+			if (conf.IsAtLinuxSystem) { data.ApplicationName = "axel"; data.ApplicationDirectory = conf.BinDirectory; }
 			
 			// The button is disabled while downloading to prevent a second, overlapping download.
 			// It is enabled again in both Finished and ErrorOccured.
@@ -562,8 +561,7 @@ namespace cubeget
 			data.URL = "http://screenshots.ubuntu.com/screenshot/" + p.GetValue("Package");
 			data.Delete_Existing = true;
 			data.Is_Asynchronous = true;
-			if ( !conf.IsAtLinuxSystem ) { }
-			else { data.Application_Name = "aria2c"; data.Application_Path = conf.BinDirectory; }
+			if (conf.IsAtLinuxSystem) { data.Application_Name = "aria2c"; data.Application_Path = conf.BinDirectory; }
 			
 			/* ---- Invoke screenshot downtloading ---- */
 			btnViewScreenShot.Sensitive = false;
